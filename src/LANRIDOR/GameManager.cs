@@ -274,8 +274,8 @@ namespace LANRIDOR {
 				starsDisabled[i].SetActive(true);				
 			}
 			//if previous result is worse, overwrite score on level
-			if (PlayerPrefs.GetInt("levelStars"+PlayerPrefs.GetInt("levelCurrent").ToString()) < stars) {
-				PlayerPrefs.SetInt("levelStars"+PlayerPrefs.GetInt("levelCurrent").ToString(),stars);
+			if (PlayerPrefs.GetInt("levelStars"+PlayerPrefs.GetInt("currentLevel").ToString()) < stars) {
+				PlayerPrefs.SetInt("levelStars"+PlayerPrefs.GetInt("currentLevel").ToString(),stars);
 			}
 				
 		}

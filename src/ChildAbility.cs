@@ -1,0 +1,4 @@
+public class ChildAbility : Ability
+{
+    public MakeChildAbility parent;
+}

@@ -1,0 +1,4 @@
+public class FatigueAbility : Ability
+{
+    public float currentFatigue;
+}

@@ -1,0 +1,4 @@
+public class FlightSpeedAbility : Ability
+{
+    public float currentSpeed;
+}

@@ -1,0 +1,5 @@
+public class FlightVectorAbility : Ability
+{
+    // Degrees from forward toward up.
+    public float currentVector;
+}

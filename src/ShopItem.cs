@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShopItem : MonoBehaviour
+{
+    public Mannequin mannequin;
+    public int price;
+}

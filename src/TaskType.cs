@@ -1,0 +1,1 @@
+public enum TaskType { KillPeacefulAnimal, KillPredator, KillBoss }

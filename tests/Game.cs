@@ -1,0 +1,25 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the example's scenes on a freshly reset engine.</summary>
+static class Game
+{
+    public static void Start(string scene = "Game", bool tutorialShown = true)
+    {
+        Engine.Reset();
+        Scenes.Register();
+        if (tutorialShown)
+            PlayerPrefs.SetInt("tutorialShown", 1);
+        Engine.Load(scene);
+        Engine.Frames(1);
+    }
+
+    public static void Seconds(float seconds) => Engine.Frames((int)System.Math.Round(seconds / Engine.FrameTime));
+
+    public static GameObject Obj(string name) => Engine.Objects.First(g => g.name == name);
+
+    public static T Get<T>(string name) => Obj(name).GetComponentInChildren<T>(true);
+}
