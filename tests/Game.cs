@@ -4,10 +4,10 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Starts the example's scenes on a freshly reset engine.</summary>
+/// <summary>Starts the example's scenes on a freshly reset engine and finds their objects.</summary>
 static class Game
 {
-    public static void Start(string scene = "Game", bool tutorialShown = true)
+    public static void Start(bool tutorialShown = true, string scene = "Game")
     {
         Engine.Reset();
         Scenes.Register();
@@ -22,4 +22,6 @@ static class Game
     public static GameObject Obj(string name) => Engine.Objects.First(g => g.name == name);
 
     public static T Get<T>(string name) => Obj(name).GetComponentInChildren<T>(true);
+
+    public static int Logged(string line) => Engine.Logs.Count(l => l == line);
 }
