@@ -146,7 +146,7 @@ public static class Scenes
         CustomizeAbillity skin = Customize<CustomizeAbillity>(player, 3);
         player.GetComponentInChildren<Health>(true).age = (AgeAbility)Customize<AgeAbility>(player, 5);
 
-        Bot cub = Animal<Bot>("Cub", Vector3.zero, 0, 1, prefabs.transform);
+        Bot cub = Animal<Bot>("Cub", Vector3.zero, 2, 1, prefabs.transform);
         cub.tag = "ally";
         Walker(cub, null, 30);
         Ability<ChildAbility>(cub);

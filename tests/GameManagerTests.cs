@@ -105,9 +105,12 @@ public class GameManagerTests
     public void RestartClearsProgressAndReloadsWithTheWinAd()
     {
         Game.Start();
-        GameManager old = Manager;
         PlayerPrefs.SetInt("childsCount", 2);
         Mission.Progress(TaskType.KillBoss, 1);
+        Engine.Load("Game");
+        Engine.Frames(1);
+        Assert.Equal(1, MissionManager.Instance.missions[2].progress);
+        GameManager old = Manager;
         Time.timeScale = 0;
         Manager.StartDelayedRestart();
         Engine.Frames(1);

@@ -123,6 +123,8 @@ public class PlayerAbilityTests
         var child = Game.Get<Bot>("Cub(Clone)");
         Assert.Equal(Player.Instance.GetAbility<MakeChildAbility>(), child.GetAbility<ChildAbility>().parent);
         Assert.Contains(child.GetAbility<AllyAbility>(), Player.Instance.GetAbility<GetAllysAbility>().allies);
+        Assert.Equal(Player.Instance.side, child.side);
+        Assert.Equal(Player.Instance.transform, child.GetAbility<PathFindAbility>().target);
 
         Engine.Load("Game");
         Engine.Frames(1);

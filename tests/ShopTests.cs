@@ -36,12 +36,19 @@ public class ShopTests
         Assert.Equal(new[] { false, true, false }, skin.variants.Select(v => v.activeSelf));
         var preview = Game.Get<ShopItem>("AgeItem").mannequin.GetComponentInChildren<CustomizeAbillity>(true);
         Assert.Equal(1, preview.selected);
+        preview.SetCustom(0);
+        GameManager.Instance.ButtonShop(false);
+        GameManager.Instance.ButtonShop(true);
+        Assert.Equal(1, preview.selected);
 
         Engine.Load("Game");
         Engine.Frames(1);
         Assert.True(Shop.skins[1].bought);
         Assert.Equal(1, Shop.selectedSkin);
         Assert.Equal(1, Player.Instance.GetAbility<CustomizeAbillity>().selected);
+        GameManager.Instance.ButtonShop(true);
+        Engine.Frames(1);
+        Assert.Equal(new[] { false, false, true }, Items.Select(i => i.priceText.gameObject.activeSelf));
         Items[0].Select();
         Assert.Equal(0, Shop.selectedSkin);
         Assert.Equal(50, GameManager.Instance.scores);
