@@ -65,7 +65,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => values[name] = true;
         public void SetFloat(string name, float value) => values[name] = value;
         public bool GetBool(string name) => values.TryGetValue(name, out object v) && v is bool b && b;
-        public float GetFloat(string name) => values.TryGetValue(name, out object v) && v is float f ? f : 0;
     }
 
     public class AudioClip : Object
