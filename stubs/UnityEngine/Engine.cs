@@ -119,8 +119,8 @@ namespace UnityEngine
         public static void Trigger(GameObject obj, GameObject other, bool enter)
         {
             string message = enter ? "OnTriggerEnter" : "OnTriggerExit";
-            Broadcast(obj, message, other.GetComponent<Collider>());
-            Broadcast(other, message, obj.GetComponent<Collider>());
+            Broadcast(obj, message, other.GetComponent<Collider>(), typeof(Collider));
+            Broadcast(other, message, obj.GetComponent<Collider>(), typeof(Collider));
         }
 
         /// <summary>A contact with the given normal: OnCollisionEnter, then OnCollisionStay, to both.</summary>
@@ -128,8 +128,8 @@ namespace UnityEngine
         {
             foreach (string message in new[] { "OnCollisionEnter", "OnCollisionStay" })
             {
-                Broadcast(obj, message, new Collision(other, normal));
-                Broadcast(other, message, new Collision(obj, -normal));
+                Broadcast(obj, message, new Collision(other, normal), typeof(Collision));
+                Broadcast(other, message, new Collision(obj, -normal), typeof(Collision));
             }
         }
         #endregion
@@ -137,10 +137,10 @@ namespace UnityEngine
         #region Messages
         static List<MonoBehaviour> Behaviours() => objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
-        static void Broadcast(GameObject g, string message, object arg)
+        static void Broadcast(GameObject g, string message, object arg, Type argType)
         {
             foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToList())
-                if (m.enabledNow) Call(m, message, arg, message.Contains("Trigger") ? typeof(Collider) : typeof(Collision));
+                if (m.enabledNow) Call(m, message, arg, argType);
         }
 
         internal static void SendMessage(GameObject g, string message, object arg)
