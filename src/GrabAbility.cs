@@ -20,7 +20,7 @@ public class GrabAbility : ActiveAbility
     EatAbility eatAbility;
     AttackAbility attackAbility;
     MakeChildAbility makeChildAbility;
-    List<ChildAbility> childs;
+    List<ChildAbility> childs = new List<ChildAbility>();
     Food food;
 
     public Food foodInMouth;
@@ -35,7 +35,7 @@ public class GrabAbility : ActiveAbility
         makeChildAbility = GetAbility<MakeChildAbility>();
         if (makeChildAbility != null)
         {
-            // childs stays null when the animal has no MakeChildAbility.
+            // childs stays empty when the animal has no MakeChildAbility.
             childs = new List<ChildAbility>();
         }
     }
@@ -48,8 +48,8 @@ public class GrabAbility : ActiveAbility
             if (food != null)
             {
                 foodInMouth = food;
-                // Keyed on this; Update removes the same key on every frame that the mouth is
-                // empty.
+                // Keyed on this; release and Update (on every frame that the mouth is empty)
+                // remove the same key.
                 attackAbility.AddDeactivator(this);
                 if (attackAbility.enemyHealthBar != null)
                     attackAbility.enemyHealthBar.gameObject.SetActive(false);                
@@ -85,7 +85,7 @@ public class GrabAbility : ActiveAbility
 
             foodInMouth.SetTrigger(false);
             foodInMouth.transform.parent = null;
-            attackAbility.RemoveDeactivator(foodInMouth);
+            attackAbility.RemoveDeactivator(this);
             foodInMouth = null;
             // CheckItem returns false only for oversize food, so this rescan stops at the first
             // other item in range.

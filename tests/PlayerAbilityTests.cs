@@ -104,6 +104,16 @@ public class PlayerAbilityTests
         Assert.False(berry.GetComponent<Collider>().isTrigger);
         Assert.True(attack.active);
         Assert.Equal("grab", grab.buttonImage.sprite.name);
+
+        // An animal without a MakeChildAbility carries food too.
+        Object.Destroy(Game.Get<MakeChildAbility>("Player").gameObject);
+        Engine.Frames(1);
+        var other = Object.Instantiate(Player.Instance.gameObject).GetComponentInChildren<GrabAbility>();
+        Engine.Trigger(other.triggerCollider.gameObject, berry, false);
+        Engine.Trigger(other.triggerCollider.gameObject, berry, true);
+        other.Act();
+        Engine.Frames(1);
+        Assert.Equal(other.mouth, berry.transform.parent);
     }
 
     [Fact]
