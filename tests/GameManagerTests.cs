@@ -92,6 +92,7 @@ public class GameManagerTests
         Assert.Equal(new[] { true, true, false }, System.Array.ConvertAll(Manager.starsEnabled, s => s.activeSelf));
         Assert.True(Manager.starsDisabled[2].activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("levelStars2"));
+        Manager.Reward(0);
         Assert.Equal(250, PlayerPrefs.GetInt("scores"));
         Manager.ScoresOnCurrentLevel = 300;
         Manager.Win();

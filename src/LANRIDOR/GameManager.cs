@@ -254,8 +254,9 @@ namespace LANRIDOR {
 		public void Win(){
 			Time.timeScale=0f;
 			int stars = 0;
-			// Level score is added to the saved total only; the scores field is not updated here.
-			PlayerPrefs.SetInt("scores",PlayerPrefs.GetInt("scores")+ScoresOnCurrentLevel);
+			// Level score is added to the scores field and the saved total alike.
+			scores += ScoresOnCurrentLevel;
+			PlayerPrefs.SetInt("scores",scores);
 			SetGameState(GameState.Win);
 			// Stars from level score: 300 or more gives 3, 200 to 299 gives 2, anything lower
 			// gives 1 (e.g. 250 gives 2). starsEnabled and starsDisabled need at least 3 entries.
