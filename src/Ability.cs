@@ -120,11 +120,16 @@ public class Ability : MonoBehaviour
 
     virtual protected void ChangeState()
     {
+        bool wasEnabled = gameObject.activeInHierarchy;
         if (disableAbilityItself)
         {
             // SetActive here raises OnEnable/OnDisable on this component, which run the hooks on
-            // their own once initialized.
+            // their own once initialized, so they are not run a second time below.
             gameObject.SetActive(active);
+            if (initialized && gameObject.activeInHierarchy != wasEnabled)
+            {
+                return;
+            }
         }
 
         if (active)

@@ -5,8 +5,9 @@ public class AbilityTests
 {
     class Counter : PassiveAbility
     {
-        public int acts;
+        public int acts, deactivations;
         public override void Act() => acts++;
+        protected override void OnDeactivate() { base.OnDeactivate(); deactivations++; }
     }
 
     // Set up the way Animal.Awake sets up its abilities.
@@ -82,6 +83,7 @@ public class AbilityTests
         Assert.Equal(before + 1, counter.acts);
 
         counter.AddDeactivator(counter);
+        Assert.Equal(1, counter.deactivations);
         before = counter.acts;
         Engine.Frames(10);
         Assert.Equal(before, counter.acts);
