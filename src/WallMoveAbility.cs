@@ -96,7 +96,7 @@ public class WallMoveAbility : MoveAbility
 
         animal.rb.velocity = totalVelocity;
 
-        if (moveDirection.y == 0)
+        if (moveDirection.z == 0)
             animal.animator.SetFloat("moveForward", 0);
     }
 
