@@ -4,7 +4,7 @@ public class GhostAlly : Bot
 {
     GameObject player;
     public GameObject kostil;
-    WallMoveAbility waalMove;
+    WallMoveAbility wallMove;
 
     void Start()
     {
@@ -18,7 +18,7 @@ public class GhostAlly : Bot
         base.Start();
         GetAbility<AllyAbility>().SetAlly(Player.Instance);
 
-        waalMove = GetAbility<WallMoveAbility>();
+        wallMove = GetAbility<WallMoveAbility>();
 
         // base.Start made an ally marker, which the ghost removes.
         Destroy(mapMark);
@@ -44,11 +44,11 @@ public class GhostAlly : Bot
         // Within 1 unit of the player, wall movement stops.
         if (distance < 1)
         {
-            waalMove.speedMultiplyer = 0f;
+            wallMove.speedMultiplyer = 0f;
         }
         else
         {
-            waalMove.speedMultiplyer = 1f;
+            wallMove.speedMultiplyer = 1f;
         }
     }
 }
