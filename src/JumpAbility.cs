@@ -22,7 +22,7 @@ public class JumpAbility : PassiveAbility
     private Endurance endurance;
     private FlightSpeedAbility speed;
     private FlightDistanceAbility distance;
-    private FatigueAbility fatique;
+    private FatigueAbility fatigue;
     private FlightVectorAbility vector;
     public float[] perLevelMultiplier;
     public StatBar enemyHealthBar;
@@ -52,7 +52,7 @@ public class JumpAbility : PassiveAbility
         endurance = GetAbility<Endurance>();
         speed = GetAbility<FlightSpeedAbility>();
         distance = GetAbility<FlightDistanceAbility>();
-        fatique = GetAbility<FatigueAbility>();
+        fatigue = GetAbility<FatigueAbility>();
         vector = GetAbility<FlightVectorAbility>();
     }
 
@@ -101,7 +101,7 @@ public class JumpAbility : PassiveAbility
         {
             JumpAct();
         }
-        else if (endurance.Value >= fatique.currentFatigue * refreshTime)
+        else if (endurance.Value >= fatigue.currentFatigue * refreshTime)
         {
             // Angle in degrees measured from forward toward up, e.g. 0 gives (0,0,1) and 90 gives
             // (0,1,0). The result is in local space.
@@ -143,7 +143,7 @@ public class JumpAbility : PassiveAbility
         }
 
         // Drains per tick. At zero the jump ends and a wall climb is dropped.
-        endurance.Value -= fatique.currentFatigue * refreshTime;
+        endurance.Value -= fatigue.currentFatigue * refreshTime;
         if (endurance.Value <= 0)
         {
             AddDeactivator(this);
