@@ -32,7 +32,7 @@ public class Bot : Animal
         if (GetAbility<AllyAbility>())
         {
             GameObject mark = GamePrefabs.Instance.mapMark;
-            mapMark = Instantiate(mark, transform.position + 10 * Vector3.up, mark.transform.rotation) as GameObject;
+            mapMark = Instantiate(mark, transform.position + 10 * Vector3.up, mark.transform.rotation);
             mapMark.transform.SetParent(LANRIDOR.GameManager.Instance.mapMarksContainer);
             Renderer renderer = mapMark.GetComponentInChildren<Renderer>();
             // renderer.material gives this marker its own material copy, so the colour does not
@@ -50,7 +50,7 @@ public class Bot : Animal
         else if (GetAbility<BossAbility>())
         {
             GameObject mark = GamePrefabs.Instance.mapMark;
-            mapMark = Instantiate(mark, transform.position, mark.transform.rotation) as GameObject;
+            mapMark = Instantiate(mark, transform.position, mark.transform.rotation);
             mapMark.transform.parent = LANRIDOR.GameManager.Instance.mapMarksContainer;
             Renderer renderer = mapMark.GetComponentInChildren<Renderer>();
             Material mat = renderer.material;
