@@ -302,7 +302,7 @@ namespace LANRIDOR {
                 GBNHZinit init=FindObjectOfType<GBNHZinit>();
                 if (init != null)
                 {
-                    balanceSheet = FindObjectOfType<GBNHZinit>().cloudAdsId;
+                    balanceSheet = init.cloudAdsId;
                 }
             }
 
@@ -456,12 +456,9 @@ namespace LANRIDOR {
         }
         IEnumerator HideAllCoroutine(float duration)
         {
-            // Fade after the hold uses real time so it still runs while Time.timeScale is 0. The
-            // hold before it is a WaitForSeconds, which counts scaled time and does not advance
-            // while the game is paused.
+            // Waits in real time, so it still runs while Time.timeScale is 0.
             float t=Time.realtimeSinceStartup+duration;	
 			while(t>Time.realtimeSinceStartup){
-				float progress =duration -  t + Time.realtimeSinceStartup;
 				yield return 0;
 			}
 
