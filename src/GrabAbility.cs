@@ -192,9 +192,9 @@ public class GrabAbility : ActiveAbility
                 buttonImage.sprite = grabSprite;
             }
             food = null;
-            foreach (var item1 in triggerCollider.collidedObjects)
+            foreach (var collided in triggerCollider.collidedObjects)
             {
-                if (CheckItem(item1))
+                if (CheckItem(collided))
                     break;
             }
         }
