@@ -20,7 +20,7 @@ public class GrabAbility : ActiveAbility
     EatAbility eatAbility;
     AttackAbility attackAbility;
     MakeChildAbility makeChildAbility;
-    List<ChildAbility> childs = new List<ChildAbility>();
+    List<ChildAbility> childs;
     Food food;
 
     public Food foodInMouth;
@@ -33,11 +33,7 @@ public class GrabAbility : ActiveAbility
         attackAbility = GetAbility<AttackAbility>();
         triggerCollider.itemCheckers.Add(this);
         makeChildAbility = GetAbility<MakeChildAbility>();
-        if (makeChildAbility != null)
-        {
-            // childs stays empty when the animal has no MakeChildAbility.
-            childs = new List<ChildAbility>();
-        }
+        childs = new List<ChildAbility>();
     }
 
     public override void Act()
